@@ -210,7 +210,8 @@ namespace Yuumi
 
         /// <summary>
         /// Takes back as many of each item as the support holds now, so a count changed since
-        /// attaching alters what comes back.
+        /// attaching alters what comes back. The host's inventory is then forgotten, so a second
+        /// call takes nothing more.
         /// </summary>
         public void RemoveItems()
         {
@@ -225,6 +226,7 @@ namespace Yuumi
                     }
                 }
             }
+            inventory = null;
         }
 
         /// <summary>
