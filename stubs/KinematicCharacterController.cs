@@ -6,16 +6,12 @@ namespace KinematicCharacterController
 {
     public enum RigidbodyInteractionType
     {
-        None,
-        Kinematic,
-        SimulatedDynamic
+        None
     }
 
     public enum StepHandlingMethod
     {
-        None,
-        Standard,
-        Extra
+        None
     }
 
     public class KinematicCharacterMotor : MonoBehaviour

@@ -28,9 +28,7 @@ namespace RoR2
 
     public enum HullClassification
     {
-        Human,
-        Golem,
-        BeetleQueen
+        Human
     }
 
     public enum DamageType
@@ -506,10 +504,7 @@ namespace RoR2
     {
         public enum DamageModifier
         {
-            Normal,
-            SniperTarget,
-            Weak,
-            Barrier
+            Normal
         }
 
         public HealthComponent healthComponent;
@@ -902,11 +897,7 @@ namespace RoR2
         public enum SkillOverridePriority
         {
             Default,
-            Loadout,
-            Upgrade,
-            Contextual,
-            Replacement,
-            Network
+            Contextual
         }
 
         struct SkillOverride
@@ -1096,8 +1087,7 @@ namespace RoR2
         public enum SortMode
         {
             None,
-            Distance,
-            Angle
+            Distance
         }
 
         public struct CandidateInfo
@@ -1253,7 +1243,6 @@ namespace RoR2
         public enum VFXPriority
         {
             Low,
-            Medium,
             Always
         }
 
@@ -1521,7 +1510,7 @@ namespace RoR2.Audio
 {
     public class LoopSoundDef : ScriptableObject
     {
-        public string startSoundName, stopSoundName;
+        public string startSoundName;
     }
 }
 
@@ -1561,11 +1550,7 @@ namespace EntityStates
         Any,
         Skill,
         PrioritySkill,
-        Pain,
-        Stun,
-        Frozen,
-        Vehicle,
-        Death
+        Vehicle
     }
 
     public struct SerializableEntityStateType

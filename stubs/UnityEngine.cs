@@ -200,14 +200,11 @@ namespace UnityEngine
         internal static double now;
         public static float fixedDeltaTime => 1f / 60f;
         public static float deltaTime => fixedDeltaTime;
-        public static float time => (float)now;
     }
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.Error.WriteLine(message);
     }
 
     public static class Random
@@ -1020,15 +1017,12 @@ namespace UnityEngine
 
     public enum RigidbodyInterpolation
     {
-        None,
-        Interpolate,
-        Extrapolate
+        None
     }
 
     public enum CollisionDetectionMode
     {
-        Discrete,
-        Continuous
+        Discrete
     }
 
     public enum RigidbodyConstraints
