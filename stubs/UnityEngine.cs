@@ -542,22 +542,7 @@ namespace UnityEngine
                 Send(b, "OnDisable");
         });
 
-        internal static IEnumerable<GameObject> All()
-        {
-            Stack<GameObject> stack = new Stack<GameObject>(roots);
-            while (stack.Count > 0)
-            {
-                GameObject g = stack.Pop();
-                yield return g;
-                foreach (Transform child in g.transform.children)
-                    stack.Push(child.gameObject);
-            }
-        }
-
-        internal static List<T> Live<T>() where T : Component
-        {
-            return All().ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
-        }
+        internal static List<T> Live<T>() => roots.ToList().SelectMany(r => r.GetComponentsInChildren<T>()).ToList();
 
         internal static bool IsLive(Behaviour b) => !b.destroyed && b.enabled && b.gameObject.live;
 
@@ -748,7 +733,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Scene.All().SelectMany(g => g.components).OfType<T>().ToArray();
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Scene.roots.SelectMany(r => r.GetComponentsInChildren<T>(true)).ToArray();
     }
 
     public class AssetBundle : Object
