@@ -1,10 +1,21 @@
 // Stand-in for the generated hook library (On.RoR2.Projectile): each hook gets the next as orig, and
 // the last one gets the game's plain method.
+using System;
 using System.Collections.Generic;
 using RoR2.Projectile;
 
 namespace On.RoR2.Projectile
 {
+    static class HookChain
+    {
+        internal static TOrig Build<THook, TOrig>(List<THook> hooks, TOrig plain, Func<THook, TOrig, TOrig> wrap)
+        {
+            foreach (THook hook in hooks)
+                plain = wrap(hook, plain);
+            return plain;
+        }
+    }
+
     public static class ProjectileController
     {
         public delegate void orig_IgnoreCollisionsWithOwner(global::RoR2.Projectile.ProjectileController self, bool shouldIgnore);
@@ -20,13 +31,8 @@ namespace On.RoR2.Projectile
 
         internal static void Call(global::RoR2.Projectile.ProjectileController self, bool shouldIgnore)
         {
-            orig_IgnoreCollisionsWithOwner call = (s, b) => s.IgnoreOwnerHurtBoxes(b);
-            foreach (hook_IgnoreCollisionsWithOwner hook in hooks)
-            {
-                orig_IgnoreCollisionsWithOwner next = call;
-                call = (s, b) => hook(next, s, b);
-            }
-            call(self, shouldIgnore);
+            orig_IgnoreCollisionsWithOwner plain = (s, b) => s.IgnoreOwnerHurtBoxes(b);
+            HookChain.Build(hooks, plain, (hook, next) => (s, b) => hook(next, s, b))(self, shouldIgnore);
         }
     }
 
@@ -45,13 +51,8 @@ namespace On.RoR2.Projectile
 
         internal static void Call(global::RoR2.Projectile.ProjectileSingleTargetImpact self, ProjectileImpactInfo impactInfo)
         {
-            orig_OnProjectileImpact call = (s, i) => s.Impact(i);
-            foreach (hook_OnProjectileImpact hook in hooks)
-            {
-                orig_OnProjectileImpact next = call;
-                call = (s, i) => hook(next, s, i);
-            }
-            call(self, impactInfo);
+            orig_OnProjectileImpact plain = (s, i) => s.Impact(i);
+            HookChain.Build(hooks, plain, (hook, next) => (s, i) => hook(next, s, i))(self, impactInfo);
         }
     }
 }
