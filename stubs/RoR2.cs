@@ -138,8 +138,9 @@ namespace RoR2
                     return CommandoBody();
                 case "RoR2/Base/Commando/CommandoMonsterMaster.prefab":
                     GameObject master = Prefab(name);
-                    master.AddComponent<CharacterMaster>().bodyPrefab = (GameObject)Load("RoR2/Base/Commando/CommandoBody.prefab");
-                    master.GetComponent<CharacterMaster>().teamIndex = TeamIndex.Monster;
+                    CharacterMaster characterMaster = master.AddComponent<CharacterMaster>();
+                    characterMaster.bodyPrefab = (GameObject)Load("RoR2/Base/Commando/CommandoBody.prefab");
+                    characterMaster.teamIndex = TeamIndex.Monster;
                     master.AddComponent<Inventory>();
                     return master;
                 case "RoR2/Base/Huntress/HuntressTrackingIndicator.prefab":
@@ -961,8 +962,10 @@ namespace RoR2
 
         void FixedUpdate()
         {
+            if (!skillDef || stock >= maxStock)
+                return;
             EntityStateMachine machine = stateMachine;
-            if (skillDef && !(skillDef.beginSkillCooldownOnSkillEnd && machine && launchedState != null && machine.state == launchedState))
+            if (!(skillDef.beginSkillCooldownOnSkillEnd && machine && launchedState != null && machine.state == launchedState))
                 RunRecharge(Time.fixedDeltaTime);
         }
 
