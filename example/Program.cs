@@ -202,9 +202,10 @@ namespace Example
             string items = string.Join(" ", body.inventory.itemStacks.Select((count, index) => count > 0 ? $"{index}x{count}" : null).Where(s => s != null));
             string machines = string.Join(", ", spawnedObject.GetComponents<EntityStateMachine>().Select(m => $"{m.customName}: {m.state?.GetType().Name}"));
             string slots = string.Join(" ", new[] { skills.primary, skills.secondary, skills.utility, skills.special }.Select(s => s && s.skillDef ? s.skillDef.skillName : "-"));
+            string meshes = string.Join(" ", body.GetComponent<ModelLocator>().modelTransform.GetComponentsInChildren<SkinnedMeshRenderer>().Select(m => m.name));
             AttachBehaviour attach = spawnedObject.GetComponent<AttachBehaviour>();
             string attached = attach && attach.AttachedBody ? attach.AttachedBody.name : "-";
-            return Invariant($"{name} ({body.teamComponent.teamIndex}) at {Text(body.transform.position)}: health {health.health:0.##}/{health.fullHealth:0.##}, barrier {health.barrier:0.##}, move speed {body.moveSpeed:0.##}, attack speed {body.attackSpeed:0.##}, damage {body.damage:0.##}, buffs [{buffs}], items [{items}], {machines}, skills {slots}, attached {attached}");
+            return Invariant($"{name} ({body.teamComponent.teamIndex}) at {Text(body.transform.position)}: health {health.health:0.##}/{health.fullHealth:0.##}, barrier {health.barrier:0.##}, move speed {body.moveSpeed:0.##}, attack speed {body.attackSpeed:0.##}, damage {body.damage:0.##}, buffs [{buffs}], items [{items}], model [{meshes}], {machines}, skills {slots}, attached {attached}");
         }
     }
 }

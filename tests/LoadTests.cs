@@ -44,8 +44,8 @@ namespace Tests
             Assert.Contains("sound Play_Yuumi_Respawn", session.Output);
             string output = session.Run("skin 3|start|status");
             Assert.Contains("sound stopped Play_Yuumi_Respawn", output);
-            Assert.Equal(new[] { "yuumi_skin03" }, Body("yuumi").GetComponentsInChildren<SkinnedMeshRenderer>().Select(m => m.name));
             Assert.Contains("health 100/100, barrier 0, move speed 7, attack speed 1, damage 12,", Status(output, "yuumi"));
+            Assert.Contains("model [yuumi_skin03],", Status(output, "yuumi"));
         }
 
         [Fact]
