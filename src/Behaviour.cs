@@ -43,6 +43,7 @@ namespace Yuumi
 
         private Inventory inventory;
         private Inventory yuumiInventory;
+        private int[] lentItems;
 
         public CameraTargetParams.AimRequest aimRequest;
 
@@ -152,12 +153,14 @@ namespace Yuumi
                 // Item grants run only on the server, which owns inventories.
                 if (inventory && yuumiInventory && NetworkServer.active)
                 {
+                    lentItems = new int[yuumiInventory.itemStacks.Length];
                     for (int i = 0; i < yuumiInventory.itemStacks.Length; i++)
                     {
                         ItemIndex index = (ItemIndex)i;
                         if (!itemBlacklist.Contains(index))
                         {
-                            inventory.GiveItem(index, yuumiInventory.GetItemCount(index));
+                            lentItems[i] = yuumiInventory.GetItemCount(index);
+                            inventory.GiveItem(index, lentItems[i]);
                         }
                     }
                 }
@@ -209,24 +212,25 @@ namespace Yuumi
         }
 
         /// <summary>
-        /// Takes back as many of each item as the support holds now, so a count changed since
-        /// attaching alters what comes back. The host's inventory is then forgotten, so a second
-        /// call takes nothing more.
+        /// Takes back as many of each item as were lent on attaching, so items the support picks
+        /// up meanwhile stay with her. The host's inventory is then forgotten, so a second call
+        /// takes nothing more.
         /// </summary>
         public void RemoveItems()
         {
-            if (inventory && yuumiInventory && NetworkServer.active)
+            if (inventory && lentItems != null && NetworkServer.active)
             {
-                for (int i = 0; i < inventory.itemStacks.Length; i++)
+                for (int i = 0; i < lentItems.Length; i++)
                 {
                     ItemIndex index = (ItemIndex)i;
                     if (!itemBlacklist.Contains(index))
                     {
-                        inventory.RemoveItem(index, yuumiInventory.GetItemCount(index));
+                        inventory.RemoveItem(index, lentItems[i]);
                     }
                 }
             }
             inventory = null;
+            lentItems = null;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Tests
             Assert.Contains("items [0x5]", Status(session.Output, "ally1"));
             Assert.False(Body("yuumi").mainHurtBox.gameObject.activeInHierarchy);
 
-            string output = session.Run("press jump|wait 0.6|status");
+            string output = session.Run("item yuumi 0 2|press jump|wait 0.6|status");
             Assert.Contains("sound Play_Yuumi_Detach", output);
             Assert.Contains("attached -", Status(output, "yuumi"));
             Assert.Contains("skills YUUMI_M1 ", Status(output, "yuumi"));
