@@ -38,7 +38,7 @@ namespace Yuumi
             // the upward push.
             SmallHop(characterMotor, 100f);
             // Requests the Aura aim type; AttachState.OnEnter disposes this request once she is
-            // mounted.
+            // mounted, OnExit when she was already riding.
             CameraZoomOut();
         }
 
@@ -106,6 +106,12 @@ namespace Yuumi
         {
             base.OnExit();
             behaviour.canExecute = true;
+            // A dash during a ride never re-enters AttachState, so its snap and camera end here.
+            if (isAttached && state != null)
+            {
+                state.setPos = true;
+                CameraZoomIn();
+            }
             GetModelAnimator().SetTrigger("attachOver");
         }
 

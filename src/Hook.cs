@@ -49,20 +49,23 @@ namespace Yuumi
                 if ((bool)attachBehaviour && (bool)attachBehaviour.AttachedBody)
                 {
                     ModelLocator component2 = attachBehaviour.AttachedBody.GetComponent<ModelLocator>();
-                    // Any missing model part ends the hook early, and the owner-only handling in
-                    // orig is then skipped as well.
+                    // Any missing model part ends the hook early, after the owner-only handling in
+                    // orig.
                     if (!component2)
                     {
+                        orig(self, shouldIgnore);
                         return;
                     }
                     Transform modelTransform = component2.modelTransform;
                     if (!modelTransform)
                     {
+                        orig(self, shouldIgnore);
                         return;
                     }
                     HurtBoxGroup component3 = modelTransform.GetComponent<HurtBoxGroup>();
                     if (!component3)
                     {
+                        orig(self, shouldIgnore);
                         return;
                     }
                     HurtBox[] hurtBoxes = component3.hurtBoxes;

@@ -449,7 +449,7 @@ namespace Yuumi
             LanguageAPI.Add("YUUMI_PASSIVE_DESCRIPTION", "Book protects Yuumi from high heights, granting her <style=cIsUtility>immunity</style> to fall damage.");
             // The passive is only for display. Its fall-damage text matches the IgnoreFallDamage
             // flag set on the body.
-            component.passiveSkill.enabled = false;
+            component.passiveSkill.enabled = true;
             component.passiveSkill.skillNameToken = "YUUMI_PASSIVE_NAME";
             component.passiveSkill.skillDescriptionToken = "YUUMI_PASSIVE_DESCRIPTION";
             component.passiveSkill.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumiw2");

@@ -32,10 +32,10 @@ namespace Yuumi
             indicator = UnityEngine.Object.Instantiate(Prefabs.yuumiUltIndicator, base.transform);
             indicator.transform.localPosition = Vector3.zero;
             indicatorChild = indicator.transform.GetChild(0);
-            StartAimMode(duration, false);
             // Attack speed is clamped to the range 1–16, so a value below 1 never lengthens the
             // ult. At 2 attack speed it lasts 1.75 s.
             duration = baseDuration / Mathf.Clamp(attackSpeedStat, 1, 16);
+            StartAimMode(duration, false);
             direction = GetAimRay().direction;
             childTransform = FindModelChild("pawMuzzle");
             Fire();

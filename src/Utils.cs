@@ -199,8 +199,7 @@ namespace Yuumi
                 mat.SetColor("_EmColor", emColor);
                 mat.SetFloat("_EmPower", emPower);
                 mat.SetTexture("_EmTex", emTex);
-                // normStr is ignored; normal strength is always set to 1.
-                mat.SetFloat("_NormalStrength", 1f);
+                mat.SetFloat("_NormalStrength", normStr);
                 mat.SetTexture("_NormalTex", normTex);
                 return mat;
             }
