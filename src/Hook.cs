@@ -43,50 +43,45 @@ namespace Yuumi
         {
             // For projectiles fired by an attached support, the host's hurtbox colliders are also
             // ignored so shots pass through the host.
-            if ((bool)self.owner && (bool)self.owner.GetComponent<AttachBehaviour>())
+            if (self.owner && self.owner.GetComponent<AttachBehaviour>())
             {
                 AttachBehaviour attachBehaviour = self.owner.GetComponent<AttachBehaviour>();
-                if ((bool)attachBehaviour && (bool)attachBehaviour.AttachedBody)
+                if (attachBehaviour && attachBehaviour.AttachedBody)
                 {
-                    ModelLocator component2 = attachBehaviour.AttachedBody.GetComponent<ModelLocator>();
+                    ModelLocator modelLocator = attachBehaviour.AttachedBody.GetComponent<ModelLocator>();
                     // Any missing model part ends the hook early, after the owner-only handling in
                     // orig.
-                    if (!component2)
+                    if (!modelLocator)
                     {
                         orig(self, shouldIgnore);
                         return;
                     }
-                    Transform modelTransform = component2.modelTransform;
+                    Transform modelTransform = modelLocator.modelTransform;
                     if (!modelTransform)
                     {
                         orig(self, shouldIgnore);
                         return;
                     }
-                    HurtBoxGroup component3 = modelTransform.GetComponent<HurtBoxGroup>();
-                    if (!component3)
+                    HurtBoxGroup hurtBoxGroup = modelTransform.GetComponent<HurtBoxGroup>();
+                    if (!hurtBoxGroup)
                     {
                         orig(self, shouldIgnore);
                         return;
                     }
-                    HurtBox[] hurtBoxes = component3.hurtBoxes;
+                    HurtBox[] hurtBoxes = hurtBoxGroup.hurtBoxes;
                     for (int j = 0; j < hurtBoxes.Length; j++)
                     {
-                        List<Collider> gameObjectComponents = GetComponentsCache<Collider>.GetGameObjectComponents(hurtBoxes[j].gameObject);
-                        int k = 0;
-                        int count2 = gameObjectComponents.Count;
-                        while (k < count2)
+                        List<Collider> colliders = GetComponentsCache<Collider>.GetGameObjectComponents(hurtBoxes[j].gameObject);
+                        for (int k = 0; k < colliders.Count; k++)
                         {
-                            Collider collider = gameObjectComponents[k];
                             for (int l = 0; l < self.myColliders.Length; l++)
                             {
-                                Collider collider2 = self.myColliders[l];
-                                Physics.IgnoreCollision(collider, collider2, shouldIgnore);
+                                Physics.IgnoreCollision(colliders[k], self.myColliders[l], shouldIgnore);
                             }
-                            k++;
                         }
                         // The pooled buffer has to go back after each hurtbox so the shared cache
                         // stays usable.
-                        GetComponentsCache<Collider>.ReturnBuffer(gameObjectComponents);
+                        GetComponentsCache<Collider>.ReturnBuffer(colliders);
                     }
                 }
             }
