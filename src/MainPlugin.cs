@@ -55,8 +55,8 @@ namespace Yuumi
 
         internal static void CreatePrefab()
         {
-            var ogr2body = Addressables.LoadAssetAsync<GameObject>("RoR2/Base/Commando/CommandoBody.prefab").WaitForCompletion();
-            characterPrefab = PrefabAPI.InstantiateClone(ogr2body, "YuumiBody", true);
+            var commandoBody = Addressables.LoadAssetAsync<GameObject>("RoR2/Base/Commando/CommandoBody.prefab").WaitForCompletion();
+            characterPrefab = PrefabAPI.InstantiateClone(commandoBody, "YuumiBody", true);
             // Lets the owning client hold authority over this body's network identity, which the
             // Commando clone is not set up for by default.
             characterPrefab.GetComponent<NetworkIdentity>().localPlayerAuthority = true;
@@ -165,7 +165,7 @@ namespace Yuumi
 
             CameraTargetParams cameraTargetParams = characterPrefab.GetComponent<CameraTargetParams>();
             // The camera setup is borrowed from the Commando body that was loaded for cloning.
-            cameraTargetParams.cameraParams = ogr2body.GetComponent<CameraTargetParams>().cameraParams;
+            cameraTargetParams.cameraParams = commandoBody.GetComponent<CameraTargetParams>().cameraParams;
             cameraTargetParams.cameraPivotTransform = null;
             cameraTargetParams.recoil = Vector2.zero;
             cameraTargetParams.dontRaycastToPivot = false;
@@ -189,12 +189,12 @@ namespace Yuumi
             // the skinned meshes under that model.
             CharacterModel characterModel = model.AddComponent<CharacterModel>();
             SkinnedMeshRenderer[] meshes = model.GetComponentsInChildren<SkinnedMeshRenderer>();
-            List<CharacterModel.RendererInfo> rendererInfos1 = new List<CharacterModel.RendererInfo>();
+            List<CharacterModel.RendererInfo> rendererInfoList = new List<CharacterModel.RendererInfo>();
             for (int i = 0; i < meshes.Length; i++)
             {
                 // Each renderer gets a new default material built from its current main texture,
                 // and its shadows are turned on.
-                rendererInfos1.Add(new CharacterModel.RendererInfo
+                rendererInfoList.Add(new CharacterModel.RendererInfo
                 {
                     renderer = meshes[i],
                     defaultMaterial = Utils.InstantiateMaterial(meshes[i].material.mainTexture),
@@ -202,7 +202,7 @@ namespace Yuumi
                     ignoreOverlays = false,
                 });
             }
-            CharacterModel.RendererInfo[] rendererInfos = rendererInfos1.ToArray();
+            CharacterModel.RendererInfo[] rendererInfos = rendererInfoList.ToArray();
             characterModel.body = bodyComponent;
             characterModel.baseRendererInfos = rendererInfos;
             characterModel.autoPopulateLightInfos = true;
@@ -337,10 +337,10 @@ namespace Yuumi
             aimAnimator.giveupDuration = 8f;
 
             // Main State
-            EntityStateMachine nemCommandoStateMachine = bodyComponent.GetComponent<EntityStateMachine>();
+            EntityStateMachine mainStateMachine = bodyComponent.GetComponent<EntityStateMachine>();
             // GetComponent returns the first EntityStateMachine on the prefab. Its main state is
             // replaced with CharacterMain.
-            nemCommandoStateMachine.mainStateType = new SerializableEntityStateType(typeof(CharacterMain));
+            mainStateMachine.mainStateType = new SerializableEntityStateType(typeof(CharacterMain));
 
             CharacterDeathBehavior characterDeathBehavior = characterPrefab.GetComponent<CharacterDeathBehavior>();
             // This runs before the Attach machine is added, and GetComponent returns the first
@@ -358,12 +358,12 @@ namespace Yuumi
             attachStateMachine.mainStateType = new SerializableEntityStateType(typeof(EntityStates.Idle));
 
             //add state machine to body
-            NetworkStateMachine nsm = bodyComponent.GetComponent<NetworkStateMachine>();
+            NetworkStateMachine networkStateMachine = bodyComponent.GetComponent<NetworkStateMachine>();
             // The NetworkStateMachine keeps a fixed array, so it is copied to a list, extended and
             // written back. Without this the Attach machine would not be in the networked list.
-            List<EntityStateMachine> stateMachines = nsm.stateMachines.ToList();
+            List<EntityStateMachine> stateMachines = networkStateMachine.stateMachines.ToList();
             stateMachines.Add(attachStateMachine);
-            nsm.stateMachines = stateMachines.ToArray();
+            networkStateMachine.stateMachines = stateMachines.ToArray();
             
             // The body is registered only after every component on the prefab has been set.
             ContentAddition.AddBody(characterPrefab);
@@ -400,31 +400,31 @@ namespace Yuumi
             // prefab.
             SkillSetup();
 
-            GameObject ogr2blankMaster = Addressables.LoadAssetAsync<GameObject>("RoR2/Base/Commando/CommandoMonsterMaster.prefab").WaitForCompletion();
+            GameObject commandoMaster = Addressables.LoadAssetAsync<GameObject>("RoR2/Base/Commando/CommandoMonsterMaster.prefab").WaitForCompletion();
             // The master is cloned from Commando's monster master and then pointed at this body.
-            GameObject bodyappmaster = PrefabAPI.InstantiateClone(ogr2blankMaster, "YuumiMaster", true);
-            ContentAddition.AddMaster(bodyappmaster);
-            CharacterMaster bodyappmaster1 = bodyappmaster.GetComponent<CharacterMaster>();
-            bodyappmaster1.bodyPrefab = characterPrefab;
+            GameObject masterPrefab = PrefabAPI.InstantiateClone(commandoMaster, "YuumiMaster", true);
+            ContentAddition.AddMaster(masterPrefab);
+            CharacterMaster characterMaster = masterPrefab.GetComponent<CharacterMaster>();
+            characterMaster.bodyPrefab = characterPrefab;
         }
 
         private void RegisterStates()
         {
-            bool bool1;
+            bool wasAdded;
             // Each call writes into the same bool, so only the last result stays in it.
-            ContentAddition.AddEntityState<Primary>(out bool1);
-            ContentAddition.AddEntityState<Secondary>(out bool1);
-            ContentAddition.AddEntityState<SecondaryBuff>(out bool1);
-            ContentAddition.AddEntityState<SecondaryAlt>(out bool1);
-            ContentAddition.AddEntityState<Utility>(out bool1);
-            ContentAddition.AddEntityState<UtilityDash>(out bool1);
-            ContentAddition.AddEntityState<UtilityEnd>(out bool1);
-            ContentAddition.AddEntityState<DashTowardsBody>(out bool1);
-            ContentAddition.AddEntityState<Special>(out bool1);
-            ContentAddition.AddEntityState<SpecialAlt>(out bool1);
-            ContentAddition.AddEntityState<CharacterMain>(out bool1);
-            ContentAddition.AddEntityState<AttachState>(out bool1);
-            ContentAddition.AddEntityState<Cancel>(out bool1);
+            ContentAddition.AddEntityState<Primary>(out wasAdded);
+            ContentAddition.AddEntityState<Secondary>(out wasAdded);
+            ContentAddition.AddEntityState<SecondaryBuff>(out wasAdded);
+            ContentAddition.AddEntityState<SecondaryAlt>(out wasAdded);
+            ContentAddition.AddEntityState<Utility>(out wasAdded);
+            ContentAddition.AddEntityState<UtilityDash>(out wasAdded);
+            ContentAddition.AddEntityState<UtilityEnd>(out wasAdded);
+            ContentAddition.AddEntityState<DashTowardsBody>(out wasAdded);
+            ContentAddition.AddEntityState<Special>(out wasAdded);
+            ContentAddition.AddEntityState<SpecialAlt>(out wasAdded);
+            ContentAddition.AddEntityState<CharacterMain>(out wasAdded);
+            ContentAddition.AddEntityState<AttachState>(out wasAdded);
+            ContentAddition.AddEntityState<Cancel>(out wasAdded);
         }
 
         private void SkillSetup()
@@ -444,20 +444,20 @@ namespace Yuumi
 
         private void PassiveSetup()
         {
-            SkillLocator component = characterPrefab.GetComponent<SkillLocator>();
+            SkillLocator skillLocator = characterPrefab.GetComponent<SkillLocator>();
             LanguageAPI.Add("YUUMI_PASSIVE_NAME", "Book of Thresholds");
             LanguageAPI.Add("YUUMI_PASSIVE_DESCRIPTION", "Book protects Yuumi from high heights, granting her <style=cIsUtility>immunity</style> to fall damage.");
             // The passive is only for display. Its fall-damage text matches the IgnoreFallDamage
             // flag set on the body.
-            component.passiveSkill.enabled = true;
-            component.passiveSkill.skillNameToken = "YUUMI_PASSIVE_NAME";
-            component.passiveSkill.skillDescriptionToken = "YUUMI_PASSIVE_DESCRIPTION";
-            component.passiveSkill.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumiw2");
+            skillLocator.passiveSkill.enabled = true;
+            skillLocator.passiveSkill.skillNameToken = "YUUMI_PASSIVE_NAME";
+            skillLocator.passiveSkill.skillDescriptionToken = "YUUMI_PASSIVE_DESCRIPTION";
+            skillLocator.passiveSkill.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumiw2");
         }
 
         private void PrimarySetup()
         {
-            SkillLocator component = characterPrefab.GetComponent<SkillLocator>();
+            SkillLocator skillLocator = characterPrefab.GetComponent<SkillLocator>();
             //first skilldef
             LanguageAPI.Add("YUUMI_M1", "Zooming Projectile");
             LanguageAPI.Add("YUUMI_M1_DESCRIPTION", "Yuumi fires a quick missile for <style=cIsDamage>150% damage</style>.");
@@ -484,21 +484,21 @@ namespace Yuumi
             primary.stockToConsume = 0;
             primary.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumiq");
             ContentAddition.AddSkillDef(primary);
-            component.primary = characterPrefab.AddComponent<GenericSkill>();
+            skillLocator.primary = characterPrefab.AddComponent<GenericSkill>();
             //apparently this is necessary
             RoR2.Skills.SkillFamily skillFamily = ScriptableObject.CreateInstance<RoR2.Skills.SkillFamily>();
             skillFamily.variants = new RoR2.Skills.SkillFamily.Variant[1];
             // _skillFamily is not public, so the new family is injected through reflection and
             // then read back through the public skillFamily property.
-            Reflection.SetFieldValue<RoR2.Skills.SkillFamily>(component.primary, "_skillFamily", skillFamily);
-            RoR2.Skills.SkillFamily skillFamily2 = component.primary.skillFamily;
+            Reflection.SetFieldValue<RoR2.Skills.SkillFamily>(skillLocator.primary, "_skillFamily", skillFamily);
+            RoR2.Skills.SkillFamily assignedFamily = skillLocator.primary.skillFamily;
             // Variant 0 is the family's default choice in the loadout.
-            skillFamily2.variants[0] = new RoR2.Skills.SkillFamily.Variant
+            assignedFamily.variants[0] = new RoR2.Skills.SkillFamily.Variant
             {
                 skillDef = primary,
                 viewableNode = new ViewablesCatalog.Node(primary.skillNameToken, false, null)
             };
-            ContentAddition.AddSkillFamily(skillFamily2);
+            ContentAddition.AddSkillFamily(assignedFamily);
 
             //M1 Alt
             LanguageAPI.Add("YUUMI_M1ALT", "Prowling Projectile");
@@ -530,7 +530,7 @@ namespace Yuumi
 
         private void SecondarySetup()
         {
-            SkillLocator component = characterPrefab.GetComponent<SkillLocator>();
+            SkillLocator skillLocator = characterPrefab.GetComponent<SkillLocator>();
             //defensive skilldef
             LanguageAPI.Add("YUUMI_M2", "Zoomies");
             LanguageAPI.Add("YUUMI_M2_DESCRIPTION", "Yuumi grants a temporary <style=cIsDamage>barrier</style> of <style=cIsHealth>20% health</style>, <style=cIsDamage>35% attack speed</style> and <style=cIsDamage>40% movement speed</style>. While attached, the buffs are granted to the ally instead.");
@@ -557,18 +557,18 @@ namespace Yuumi
             secondary.skillName = "YUUMI_M2";
             secondary.skillNameToken = "YUUMI_M2";
             ContentAddition.AddSkillDef(secondary);
-            component.secondary = characterPrefab.AddComponent<GenericSkill>();
+            skillLocator.secondary = characterPrefab.AddComponent<GenericSkill>();
             //apparently this is necessary
             RoR2.Skills.SkillFamily skillFamily = ScriptableObject.CreateInstance<RoR2.Skills.SkillFamily>();
             skillFamily.variants = new RoR2.Skills.SkillFamily.Variant[1];
-            Reflection.SetFieldValue<RoR2.Skills.SkillFamily>(component.secondary, "_skillFamily", skillFamily);
-            RoR2.Skills.SkillFamily skillFamily2 = component.secondary.skillFamily;
-            skillFamily2.variants[0] = new RoR2.Skills.SkillFamily.Variant
+            Reflection.SetFieldValue<RoR2.Skills.SkillFamily>(skillLocator.secondary, "_skillFamily", skillFamily);
+            RoR2.Skills.SkillFamily assignedFamily = skillLocator.secondary.skillFamily;
+            assignedFamily.variants[0] = new RoR2.Skills.SkillFamily.Variant
             {
                 skillDef = secondary,
                 viewableNode = new ViewablesCatalog.Node(secondary.skillNameToken, false, null)
             };
-            ContentAddition.AddSkillFamily(skillFamily2);
+            ContentAddition.AddSkillFamily(assignedFamily);
 
 
             //offensive skilldef
@@ -598,8 +598,8 @@ namespace Yuumi
             ContentAddition.AddSkillDef(secondary);
             // Array.Resize swaps in a new, larger array on the same family object that was
             // registered above, so the alternate becomes the second option in that family.
-            Array.Resize<RoR2.Skills.SkillFamily.Variant>(ref skillFamily2.variants, skillFamily2.variants.Length + 1);
-            skillFamily2.variants[skillFamily2.variants.Length - 1] = new RoR2.Skills.SkillFamily.Variant
+            Array.Resize<RoR2.Skills.SkillFamily.Variant>(ref assignedFamily.variants, assignedFamily.variants.Length + 1);
+            assignedFamily.variants[assignedFamily.variants.Length - 1] = new RoR2.Skills.SkillFamily.Variant
             {
                 skillDef = secondary,
                 unlockableDef = null,
@@ -609,116 +609,116 @@ namespace Yuumi
 
         private void UtilitySetup()
         {
-            SkillLocator component = characterPrefab.GetComponent<SkillLocator>();
+            SkillLocator skillLocator = characterPrefab.GetComponent<SkillLocator>();
             LanguageAPI.Add("YUUMI_UTIL", "You and Me!");
             LanguageAPI.Add("YUUMI_UTIL_DESCRIPTION", "Yuumi <style=cIsUtility>attaches</style> to the targetted ally, granting her items while attached to <style=cIsDamage>NPC's</style>. If there are no targetted allies, Yuumi dashes forward instead.");
-            YuumiSkillDef utility1 = ScriptableObject.CreateInstance<YuumiSkillDef>();
-            utility1.activationState = new SerializableEntityStateType(typeof(Utility));
+            YuumiSkillDef utility = ScriptableObject.CreateInstance<YuumiSkillDef>();
+            utility.activationState = new SerializableEntityStateType(typeof(Utility));
             // Runs on the "Attach" machine created in CreatePrefab. Any other skill using that
             // machine shares it with this one.
-            utility1.activationStateMachineName = "Attach";
-            utility1.baseMaxStock = 1;
-            utility1.baseRechargeInterval = 5f;
-            utility1.beginSkillCooldownOnSkillEnd = true;
-            utility1.canceledFromSprinting = false;
-            utility1.fullRestockOnAssign = false;
-            utility1.interruptPriority = EntityStates.InterruptPriority.Any;
-            utility1.isCombatSkill = false;
-            utility1.mustKeyPress = true;
-            utility1.cancelSprintingOnActivation = false;
-            utility1.rechargeStock = 1;
-            utility1.requiredStock = 1;
-            utility1.stockToConsume = 1;
-            utility1.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumiw");
-            utility1.skillDescriptionToken = "YUUMI_UTIL_DESCRIPTION";
-            utility1.skillName = "YUUMI_UTIL";
-            utility1.skillNameToken = "YUUMI_UTIL";
-            ContentAddition.AddSkillDef(utility1);
-            component.utility = characterPrefab.AddComponent<GenericSkill>();
+            utility.activationStateMachineName = "Attach";
+            utility.baseMaxStock = 1;
+            utility.baseRechargeInterval = 5f;
+            utility.beginSkillCooldownOnSkillEnd = true;
+            utility.canceledFromSprinting = false;
+            utility.fullRestockOnAssign = false;
+            utility.interruptPriority = EntityStates.InterruptPriority.Any;
+            utility.isCombatSkill = false;
+            utility.mustKeyPress = true;
+            utility.cancelSprintingOnActivation = false;
+            utility.rechargeStock = 1;
+            utility.requiredStock = 1;
+            utility.stockToConsume = 1;
+            utility.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumiw");
+            utility.skillDescriptionToken = "YUUMI_UTIL_DESCRIPTION";
+            utility.skillName = "YUUMI_UTIL";
+            utility.skillNameToken = "YUUMI_UTIL";
+            ContentAddition.AddSkillDef(utility);
+            skillLocator.utility = characterPrefab.AddComponent<GenericSkill>();
             //apparently this is necessary
             RoR2.Skills.SkillFamily skillFamily = ScriptableObject.CreateInstance<RoR2.Skills.SkillFamily>();
             skillFamily.variants = new RoR2.Skills.SkillFamily.Variant[1];
-            Reflection.SetFieldValue<RoR2.Skills.SkillFamily>(component.utility, "_skillFamily", skillFamily);
-            RoR2.Skills.SkillFamily skillFamily2 = component.utility.skillFamily;
-            skillFamily2.variants[0] = new RoR2.Skills.SkillFamily.Variant
+            Reflection.SetFieldValue<RoR2.Skills.SkillFamily>(skillLocator.utility, "_skillFamily", skillFamily);
+            RoR2.Skills.SkillFamily assignedFamily = skillLocator.utility.skillFamily;
+            assignedFamily.variants[0] = new RoR2.Skills.SkillFamily.Variant
             {
-                skillDef = utility1,
-                viewableNode = new ViewablesCatalog.Node(utility1.skillNameToken, false, null)
+                skillDef = utility,
+                viewableNode = new ViewablesCatalog.Node(utility.skillNameToken, false, null)
             };
-            ContentAddition.AddSkillFamily(skillFamily2);
+            ContentAddition.AddSkillFamily(assignedFamily);
         }
 
         private void SpecialSetup()
         {
-            SkillLocator component = characterPrefab.GetComponent<SkillLocator>();
+            SkillLocator skillLocator = characterPrefab.GetComponent<SkillLocator>();
             LanguageAPI.Add("YUUMI_SPEC", "Final Chapter");
             LanguageAPI.Add("YUUMI_SPEC_DESCRIPTION", "Yuumi and Book channel for <style=cIsUtility>3.5s</style> to barrage 7 waves in the target direction that each deal <style=cIsDamage>200% damage</style> to enemies hit.");
-            YuumiSkillDef special1 = ScriptableObject.CreateInstance<YuumiSkillDef>();
-            special1.activationState = new SerializableEntityStateType(typeof(Special));
+            YuumiSkillDef special = ScriptableObject.CreateInstance<YuumiSkillDef>();
+            special.activationState = new SerializableEntityStateType(typeof(Special));
             // The default special uses the "Attach" machine. The alternate below uses "Slide".
-            special1.activationStateMachineName = "Attach";
-            special1.baseMaxStock = 1;
+            special.activationStateMachineName = "Attach";
+            special.baseMaxStock = 1;
             // Both specials have one charge and an 8-second recharge, counted from when the skill
             // ends.
-            special1.baseRechargeInterval = 8f;
-            special1.beginSkillCooldownOnSkillEnd = true;
-            special1.canceledFromSprinting = false;
-            special1.fullRestockOnAssign = false;
-            special1.interruptPriority = InterruptPriority.Any;
-            special1.isCombatSkill = true;
-            special1.mustKeyPress = true;
-            special1.cancelSprintingOnActivation = false;
-            special1.rechargeStock = 1;
-            special1.requiredStock = 1;
-            special1.stockToConsume = 1;
-            special1.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumir");
-            special1.skillDescriptionToken = "YUUMI_SPEC_DESCRIPTION";
-            special1.skillName = "YUUMI_SPEC";
-            special1.skillNameToken = "YUUMI_SPEC";
-            ContentAddition.AddSkillDef(special1);
-            component.special = characterPrefab.AddComponent<GenericSkill>();
+            special.baseRechargeInterval = 8f;
+            special.beginSkillCooldownOnSkillEnd = true;
+            special.canceledFromSprinting = false;
+            special.fullRestockOnAssign = false;
+            special.interruptPriority = InterruptPriority.Any;
+            special.isCombatSkill = true;
+            special.mustKeyPress = true;
+            special.cancelSprintingOnActivation = false;
+            special.rechargeStock = 1;
+            special.requiredStock = 1;
+            special.stockToConsume = 1;
+            special.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumir");
+            special.skillDescriptionToken = "YUUMI_SPEC_DESCRIPTION";
+            special.skillName = "YUUMI_SPEC";
+            special.skillNameToken = "YUUMI_SPEC";
+            ContentAddition.AddSkillDef(special);
+            skillLocator.special = characterPrefab.AddComponent<GenericSkill>();
             //apparently this is necessary
             RoR2.Skills.SkillFamily skillFamily = ScriptableObject.CreateInstance<RoR2.Skills.SkillFamily>();
             skillFamily.variants = new RoR2.Skills.SkillFamily.Variant[1];
-            Reflection.SetFieldValue<RoR2.Skills.SkillFamily>(component.special, "_skillFamily", skillFamily);
-            RoR2.Skills.SkillFamily skillFamily2 = component.special.skillFamily;
-            skillFamily2.variants[0] = new RoR2.Skills.SkillFamily.Variant
+            Reflection.SetFieldValue<RoR2.Skills.SkillFamily>(skillLocator.special, "_skillFamily", skillFamily);
+            RoR2.Skills.SkillFamily assignedFamily = skillLocator.special.skillFamily;
+            assignedFamily.variants[0] = new RoR2.Skills.SkillFamily.Variant
             {
-                skillDef = special1,
-                viewableNode = new ViewablesCatalog.Node(special1.skillNameToken, false, null)
+                skillDef = special,
+                viewableNode = new ViewablesCatalog.Node(special.skillNameToken, false, null)
             };
-            ContentAddition.AddSkillFamily(skillFamily2);
+            ContentAddition.AddSkillFamily(assignedFamily);
             //special mastery
             LanguageAPI.Add("YUUMI_SPECALT", "Final Paw");
             LanguageAPI.Add("YUUMI_SPECALT_DESCRIPTION", "Yuumi and Book channel for <style=cIsUtility>3.5s</style>, launching 5 waves in the target direction that each deal <style=cIsDamage>280% damage</style> and <style=cIsDamage>slows</style> enemies hit.");
-            YuumiSkillDef special2 = ScriptableObject.CreateInstance<YuumiSkillDef>();
-            special2.activationState = new SerializableEntityStateType(typeof(SpecialAlt));
-            special2.activationStateMachineName = "Slide";
-            special2.baseMaxStock = 1;
-            special2.baseRechargeInterval = 8f;
-            special2.beginSkillCooldownOnSkillEnd = true;
-            special2.canceledFromSprinting = false;
-            special2.fullRestockOnAssign = false;
-            special2.interruptPriority = InterruptPriority.Any;
-            special2.isCombatSkill = true;
-            special2.mustKeyPress = true;
-            special2.cancelSprintingOnActivation = false;
-            special2.rechargeStock = 1;
-            special2.requiredStock = 1;
-            special2.stockToConsume = 1;
-            special2.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumip2");
-            special2.skillDescriptionToken = "YUUMI_SPECALT_DESCRIPTION";
-            special2.skillName = "YUUMI_SPECALT";
-            special2.skillNameToken = "YUUMI_SPECALT";
-            ContentAddition.AddSkillDef(special2);
+            YuumiSkillDef specialAlt = ScriptableObject.CreateInstance<YuumiSkillDef>();
+            specialAlt.activationState = new SerializableEntityStateType(typeof(SpecialAlt));
+            specialAlt.activationStateMachineName = "Slide";
+            specialAlt.baseMaxStock = 1;
+            specialAlt.baseRechargeInterval = 8f;
+            specialAlt.beginSkillCooldownOnSkillEnd = true;
+            specialAlt.canceledFromSprinting = false;
+            specialAlt.fullRestockOnAssign = false;
+            specialAlt.interruptPriority = InterruptPriority.Any;
+            specialAlt.isCombatSkill = true;
+            specialAlt.mustKeyPress = true;
+            specialAlt.cancelSprintingOnActivation = false;
+            specialAlt.rechargeStock = 1;
+            specialAlt.requiredStock = 1;
+            specialAlt.stockToConsume = 1;
+            specialAlt.icon = Assets.MainAssetBundle.LoadAsset<Sprite>("yuumip2");
+            specialAlt.skillDescriptionToken = "YUUMI_SPECALT_DESCRIPTION";
+            specialAlt.skillName = "YUUMI_SPECALT";
+            specialAlt.skillNameToken = "YUUMI_SPECALT";
+            ContentAddition.AddSkillDef(specialAlt);
             // The alternate is appended as the second variant of the special family, in the same
             // way as the secondary.
-            Array.Resize<RoR2.Skills.SkillFamily.Variant>(ref skillFamily2.variants, skillFamily2.variants.Length + 1);
-            skillFamily2.variants[skillFamily2.variants.Length - 1] = new RoR2.Skills.SkillFamily.Variant
+            Array.Resize<RoR2.Skills.SkillFamily.Variant>(ref assignedFamily.variants, assignedFamily.variants.Length + 1);
+            assignedFamily.variants[assignedFamily.variants.Length - 1] = new RoR2.Skills.SkillFamily.Variant
             {
-                skillDef = special2,
+                skillDef = specialAlt,
                 unlockableDef = null,
-                viewableNode = new ViewablesCatalog.Node(special2.skillNameToken, false, null)
+                viewableNode = new ViewablesCatalog.Node(specialAlt.skillNameToken, false, null)
             };
         }
     }
