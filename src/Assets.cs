@@ -24,9 +24,9 @@ namespace Yuumi
                     MainAssetBundle = AssetBundle.LoadFromStream(manifestResourceStream);
             using (Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Yuumi.Yuumi.bnk"))
             {
-                byte[] array = new byte[manifestResourceStream.Length];
-                manifestResourceStream.Read(array, 0, array.Length);
-                R2API.SoundAPI.SoundBanks.Add(array);
+                byte[] soundBank = new byte[manifestResourceStream.Length];
+                manifestResourceStream.Read(soundBank, 0, soundBank.Length);
+                R2API.SoundAPI.SoundBanks.Add(soundBank);
             }
         }
     }

@@ -15,14 +15,14 @@ using System.Linq;
 
 namespace Yuumi
 {
-    internal static class BullseyeBossFilter
+    internal static class BullseyeSearchExtensions
     {
         /// <summary>
         /// Keeps only candidates on the given team, so the tracker aims at allies, not enemies.
         /// </summary>
-        public static void FilterOutEnemies(this BullseyeSearch b, TeamIndex teamIndex)
+        public static void FilterOutEnemies(this BullseyeSearch search, TeamIndex teamIndex)
         {
-            b.candidatesEnumerable = b.candidatesEnumerable.Where(v => v.hurtBox.healthComponent.body.teamComponent.teamIndex == teamIndex);
+            search.candidatesEnumerable = search.candidatesEnumerable.Where(v => v.hurtBox.healthComponent.body.teamComponent.teamIndex == teamIndex);
         }
 
     }
@@ -114,7 +114,7 @@ namespace Yuumi
         /// </summary>
         public void Detach(CharacterBody newBody = null)
         {
-            if ((bool)characterBody && (bool)characterBody.skillLocator && characterBody.skillLocator.primary.HasSkillOverrideOfPriority(RoR2.GenericSkill.SkillOverridePriority.Contextual))
+            if (characterBody && characterBody.skillLocator && characterBody.skillLocator.primary.HasSkillOverrideOfPriority(RoR2.GenericSkill.SkillOverridePriority.Contextual))
             {
                 characterBody.skillLocator.primary.UnsetSkillOverride(this, primaryOverride, RoR2.GenericSkill.SkillOverridePriority.Contextual);
             }
@@ -126,7 +126,7 @@ namespace Yuumi
         /// </summary>
         public void Attach()
         {
-            if ((bool)characterBody && (bool)characterBody.skillLocator)
+            if (characterBody && characterBody.skillLocator)
             {
                 characterBody.skillLocator.primary.SetSkillOverride(this, primaryOverride, RoR2.GenericSkill.SkillOverridePriority.Contextual);
             }
@@ -203,8 +203,7 @@ namespace Yuumi
                         search.FilterOutGameObject(attachedBody.gameObject);
                     }
                     this.search.FilterOutEnemies(this.teamComponent.teamIndex);
-                    this.trackingTarget = (from v in search.GetResults()
-                                           select v).FirstOrDefault<HurtBox>();
+                    this.trackingTarget = search.GetResults().FirstOrDefault();
 
                     this.indicator.targetTransform = (this.trackingTarget ? this.trackingTarget.transform : null);
                 }

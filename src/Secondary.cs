@@ -16,22 +16,22 @@ namespace Yuumi
             buff = Prefabs.zoomies;
             base.OnEnter();
             Transform attachedTransform = null;
-            Vector3 attachedDistance = Vector3.zero;
+            Vector3 corePosition = Vector3.zero;
      
             if (attachedBody)
             {
                 attachedTransform = attachedBody.transform;
-                attachedDistance = attachedBody.corePosition;
+                corePosition = attachedBody.corePosition;
             }
             else
             {
                 attachedTransform = transform;
-                attachedDistance = characterBody.corePosition;
+                corePosition = characterBody.corePosition;
             }
             // The effect has no parent yet, so localPosition acts as a world position here.
             // SetParent keeps the world position, so the effect stays at the core.
             var activationEffect = Object.Instantiate(Prefabs.yuumiShieldEffect, attachedTransform.position, Quaternion.identity, null);
-            activationEffect.transform.localPosition = attachedDistance;
+            activationEffect.transform.localPosition = corePosition;
             activationEffect.transform.SetParent(attachedTransform);
             Object.Destroy(activationEffect, 2f);
 

@@ -52,8 +52,8 @@ namespace Yuumi
             if (indicatorChild)
             {
                 // Only the yaw of the aim turns the indicator; pitch is dropped.
-                Vector3 vector = Quaternion.LookRotation(inputBank.aimDirection, Vector3.up).eulerAngles;
-                indicatorChild.localRotation = Quaternion.Euler(0, vector.y, 0);
+                Vector3 eulerAngles = Quaternion.LookRotation(inputBank.aimDirection, Vector3.up).eulerAngles;
+                indicatorChild.localRotation = Quaternion.Euler(0, eulerAngles.y, 0);
             }
         }
 
@@ -87,10 +87,10 @@ namespace Yuumi
             if (vector != Vector2.zero)
             {
                 vector.Normalize();
-                Vector3 vector3 = new Vector3(vector.x, 0f, vector.y).normalized;
-                if ((bool)base.characterDirection)
+                Vector3 moveVector = new Vector3(vector.x, 0f, vector.y).normalized;
+                if (characterDirection)
                 {
-                    base.characterDirection.moveVector = vector3;
+                    characterDirection.moveVector = moveVector;
                 }
             }
         }

@@ -44,8 +44,8 @@ namespace Yuumi
             {
                 // The ease-in-out curve averages 0.5, so the dash covers about 0.5 × 12 ×
                 // moveSpeed × 0.25 s, or 1.5 × moveSpeed. At moveSpeed 7 that is about 10.5 units.
-                float num = curve.Evaluate(fixedAge / duration) * speed;
-                characterMotor.rootMotion += direction * (moveSpeedStat * num * Time.fixedDeltaTime);
+                float curveSpeed = curve.Evaluate(fixedAge / duration) * speed;
+                characterMotor.rootMotion += direction * (moveSpeedStat * curveSpeed * Time.fixedDeltaTime);
             }
             if (fixedAge >= duration && isAuthority)
             {

@@ -41,7 +41,7 @@ namespace Yuumi
         {
             // 128 pixels per unit with a centered pivot; a 256 by 256 texture becomes a 2 by 2
             // unit sprite.
-            return Sprite.Create(tex, new Rect(0f, 0f, (float)tex.width, (float)tex.height), new Vector2(0.5f, 0.5f), 128f);
+            return Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), 128f);
         }
 
         internal static LoadoutAPI.SkinDefInfo CreateNewSkinDefInfo(SkinnedMeshRenderer[] childList, GameObject rootObject, string skinName, string objectToEnable, RoR2.CharacterModel.RendererInfo[] rendererInfos)
@@ -80,8 +80,7 @@ namespace Yuumi
             Component component = destination.AddComponent(type);
             // Copies public fields only; properties and private fields keep the defaults from
             // AddComponent.
-            FieldInfo[] array = type.GetFields();
-            foreach (FieldInfo fieldInfo in array)
+            foreach (FieldInfo fieldInfo in type.GetFields())
             {
                 fieldInfo.SetValue(component, fieldInfo.GetValue(original));
             }
@@ -102,7 +101,7 @@ namespace Yuumi
         {
             // FindObjectsOfTypeAll also returns inactive and asset objects; the hideFlags check
             // keeps only ordinary scene objects, and the first name match wins.
-            Transform[] objs = UnityEngine.Resources.FindObjectsOfTypeAll<Transform>() as Transform[];
+            Transform[] objs = UnityEngine.Resources.FindObjectsOfTypeAll<Transform>();
             for (int i = 0; i < objs.Length; i++)
             {
                 if (objs[i].hideFlags == HideFlags.None)
@@ -209,7 +208,7 @@ namespace Yuumi
         public static Material FindMaterial(string name)
         {
             // Same scan as FindInActiveObjectByName, for materials.
-            Material[] objs = UnityEngine.Resources.FindObjectsOfTypeAll<Material>() as Material[];
+            Material[] objs = UnityEngine.Resources.FindObjectsOfTypeAll<Material>();
             for (int i = 0; i < objs.Length; i++)
             {
                 if (objs[i].hideFlags == HideFlags.None)
